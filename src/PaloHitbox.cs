@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class PaloHitbox : MonoBehaviour
+{
+    [SerializeField]
+    private float _damage = 1;
+
+    private void OnTriggerEnter2D(Collider2D collision)
+    {
+        Player p;
+        // Assignment inside the condition: the body runs only when the collider has a Player.
+        if(p = collision.GetComponent<Player>())
+        {
+            p.healthScript.Damage(_damage);
+        }
+    }
+}
