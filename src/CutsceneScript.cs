@@ -40,8 +40,8 @@ public class CutSceneScript : MonoBehaviour
     {
         _cutsceneText.text = _allTexts[textIndex].text;
         _hovoriaciImage.sprite = _allTexts[textIndex].hovoriaciSprite;
-        // Listeners are added and never removed, so each SetText call stacks another handler; one
-        // click runs the events of every line set so far.
+        // Only the shown line's events run on a click.
+        _cutsceneButton.onClick.RemoveAllListeners();
         _cutsceneButton.onClick.AddListener(() => _allTexts[textIndex].events.Invoke());
     }
 }

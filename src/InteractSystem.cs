@@ -65,13 +65,13 @@ public class InteractSystem : MonoBehaviour
     public void OnInteract(InputAction.CallbackContext context)
     {
         if (!_curInteractObject) return;
+        if (!_canInteract) return;
 
         if (context.started)
         {
             _curInteractObject.Interact();
+            _player.animator.Play(_curInteractObject.interactAnimationName);
         }
-        // Plays on every callback phase, not only on started. _canInteract is not checked here.
-        _player.animator.Play(_curInteractObject.interactAnimationName);
     }
 
     private void CanInteract()

@@ -33,8 +33,7 @@ public class Stomp : MonoBehaviour
         {
             StartCoroutine(CreateColumn(i));
 
-            // Fixed 0.3 s gap; _spawnColumnTimeDifference is not read here.
-            yield return new WaitForSeconds(0.3f);
+            yield return new WaitForSeconds(_spawnColumnTimeDifference);
         }
     }
 

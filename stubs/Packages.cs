@@ -16,6 +16,11 @@ namespace UnityEngine.Events
             _calls += call;
         }
 
+        public void RemoveAllListeners()
+        {
+            _calls = null;
+        }
+
         public void Invoke()
         {
             _calls?.Invoke();

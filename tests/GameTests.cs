@@ -234,4 +234,84 @@ public class GameTests
         boss.SendMessage("StopScreaming");
         Assert.Empty(Object.FindObjectsOfType<PaloHitbox>());
     }
+
+    [Fact]
+    public void StompRaisesColumnsAheadOneGapApartThatHurtThePlayer()
+    {
+        Player player = MakePlayer(0.5f);
+        GameObject boss = MakeBoss(true, ("_spawnColumnTimeDifference", 1f), ("_columnLifeTime", 2f), ("_columnSpeed", 1f), ("_maxColumnCount", 3), ("_distanceBetweenColumns", 1.5f));
+        Vector3[] Columns() => Object.FindObjectsOfType<PaloHitbox>().Select(column => column.transform.position).ToArray();
+
+        boss.SendMessage("StartStomp");
+        Assert.Equal((0.5f, -1.5f), (Columns()[0].x, Columns()[0].y));
+        Steps(3, 0.25f);
+        Assert.Equal(-0.75f, Columns().Single().y);
+        Assert.Equal(99, player.healthScript._health);
+        Steps(1, 0.25f);
+        Assert.Equal((-1f, -1.25f), (Columns()[1].x, Columns()[1].y));
+        Steps(5, 0.25f);
+        Assert.Equal(new[] { -1f, -2.5f }, Columns().Select(column => column.x));
+        Steps(8, 0.25f);
+        Assert.Empty(Columns());
+    }
+
+    private class Lever : InteractObject
+    {
+        public int uses;
+
+        public override void Interact()
+        {
+            uses++;
+        }
+    }
+
+    [Fact]
+    public void InteractionUsesTheNearestObjectInRange()
+    {
+        Player player = MakePlayer(0);
+        var levers = new[] { ("Lever", 1), ("Chest", 2) }.Select(each => AddComponent<Lever>(Body(each.Item1, each.Item2), ("_interactObjectName", each.Item1), ("interactAnimationName", "Pull"))).ToArray();
+        levers.ToList().ForEach(lever => lever.gameObject.SetActive(true));
+        var interactSystem = player.GetComponent<InteractSystem>();
+        string[] Prompts() => Object.FindObjectsOfType<TMP_Text>().Select(text => text.text).ToArray();
+
+        Steps(1);
+        Assert.Equal(new[] { "Lever" }, Prompts());
+        player.transform.position = new Vector3(-5, 0);
+        Steps(1);
+        Assert.Empty(Prompts());
+
+        player.transform.position = Vector3.zero;
+        Steps(1);
+        Press(interactSystem.OnInteract);
+        Assert.Equal((1, 0), (levers[0].uses, levers[1].uses));
+        Assert.Equal(new[] { "Pull" }, player.animator.played);
+
+        player.gameObject.SendMessage("CantInteract");
+        Press(interactSystem.OnInteract);
+        Assert.Equal(1, levers[0].uses);
+        player.gameObject.SendMessage("CanInteract");
+        Press(interactSystem.OnInteract);
+        Assert.Equal(2, levers[0].uses);
+    }
+
+    [Fact]
+    public void CutsceneClickRunsOnlyTheShownLine()
+    {
+        GameObject panel = Body("Cutscene", 0);
+        var calls = new int[2];
+        var lines = Enumerable.Range(0, 2).Select(line => new CutsceneButton { text = "Line " + line, hovoriaciSprite = new Sprite(), events = new UnityEvent() }).ToList();
+        lines.ForEach(line => line.events.AddListener(() => calls[lines.IndexOf(line)]++));
+        TMP_Text text = AddComponent<TMP_Text>(panel);
+        Image image = AddComponent<Image>(panel);
+        Button button = AddComponent<Button>(panel);
+        var cutscene = AddComponent<CutSceneScript>(panel, ("_allTexts", lines), ("_cutsceneText", text), ("_hovoriaciImage", image), ("_cutsceneButton", button));
+        lines[0].events.AddListener(() => cutscene.SetText(1));
+        panel.SetActive(true);
+        Assert.Equal(("Line 0", lines[0].hovoriaciSprite), (text.text, image.sprite));
+
+        button.onClick.Invoke();
+        Assert.Equal(("Line 1", lines[1].hovoriaciSprite), (text.text, image.sprite));
+        button.onClick.Invoke();
+        Assert.Equal(new[] { 1, 1 }, calls);
+    }
 }
