@@ -24,12 +24,14 @@ public class Health : MonoBehaviour
 
     public virtual void Damage(float damage)
     {
+        // Once dead, further hits do nothing, so Death and its events run only once.
+        if (_health <= 0) return;
+
         _health -= damage;
 
         print("health");
 
-        // Any hit that brings health to zero or lower triggers Death, and every further hit
-        // triggers it again.
+        // A hit that brings health to zero or lower triggers Death.
         if (_health <= 0) Death();
         else _animator.Play("Damage");
     }

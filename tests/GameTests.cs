@@ -77,6 +77,7 @@ public class GameTests
         health.Damage(30);
         Assert.Equal((70, 0), (health._health, died));
         health.Damage(70);
+        health.Damage(10);
         Assert.Equal(new[] { "Damage", "Death" }, gameObject.GetComponent<Animator>().played);
         Assert.Equal(1, died);
     }
