@@ -39,10 +39,10 @@ public class InteractSystem : MonoBehaviour
         {
             if (CanUseGameObject(interactObject))
             {
-                float distancvce = Vector2.Distance(transform.position, interactObject.transform.position);
-                if (distancvce < nearestDistance)
+                float distance = Vector2.Distance(transform.position, interactObject.transform.position);
+                if (distance < nearestDistance)
                 {
-                    nearestDistance = distancvce;
+                    nearestDistance = distance;
                     nearestInteractObject = interactObject;
                 }
             }
