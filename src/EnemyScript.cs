@@ -20,7 +20,7 @@ public class EnemyScript : MonoBehaviour
 
     private Transform target;
 
-    bool _spotedAPlayer = false;
+    bool _spottedAPlayer = false;
 
     private void Awake()
     {
@@ -35,7 +35,7 @@ public class EnemyScript : MonoBehaviour
 
     private void Update()
     {
-        if (_spotedAPlayer) return;
+        if (_spottedAPlayer) return;
         // The raycast runs every fifth frame to limit cost.
         if(Time.frameCount % 5 == 0)
             LookingForPlayer();
@@ -89,10 +89,10 @@ public class EnemyScript : MonoBehaviour
         if (raycast && raycast.transform.GetComponent<Player>())
         {
             Debug.Log("Player");
-            // Stops patrolling for good, since _spotedAPlayer also halts further checks.
+            // Stops patrolling for good, since _spottedAPlayer also halts further checks.
             StopAllCoroutines();
             _animator.Play("Spoted");
-            _spotedAPlayer = true;
+            _spottedAPlayer = true;
 
             SpottedAPlayer();
         }
