@@ -7,11 +7,11 @@ public class PaloHitbox : MonoBehaviour
 
     private void OnTriggerEnter2D(Collider2D collision)
     {
-        Player p;
+        Player player;
         // Assignment inside the condition: the body runs only when the collider has a Player.
-        if(p = collision.GetComponent<Player>())
+        if(player = collision.GetComponent<Player>())
         {
-            p.healthScript.Damage(_damage);
+            player.healthScript.Damage(_damage);
         }
     }
 }
