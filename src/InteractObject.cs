@@ -38,11 +38,11 @@ using UnityEngine;
 
         protected virtual Transform CreateInteractUI()
         {
-            Transform temp;
-            temp = Instantiate(Resources.Load<GameObject>("InteractUi")).transform;
+            Transform interactUi;
+            interactUi = Instantiate(Resources.Load<GameObject>("InteractUi")).transform;
             // Parented at the object's origin so the prompt follows it.
-            temp.SetParent(transform);
-            temp.localPosition = Vector3.zero;
-            return temp;
+            interactUi.SetParent(transform);
+            interactUi.localPosition = Vector3.zero;
+            return interactUi;
         }
     }
